@@ -2105,10 +2105,10 @@ namespace PraesideoProxyCfg
                 if (xmlCurrentNodeToChange == null)
                 {
                     // create the attribute
-                    XmlAttribute attribDp = xmlCurNode.Attributes.Append(m_XMLConfig.CreateAttribute(Form1.s_traceAttributes[e.ColumnIndex]));
+                    XmlAttribute attribDp = xmlCurNode.Attributes.Append(m_XMLConfig.CreateAttribute(Form1.s_traceAttributes[nIndex]));
                     attribDp.Value = "";
                     // get the new one: we can use this one, because it must be the last attribute in the list
-                    xmlCurrentNodeToChange = xmlCurNode.Attributes.GetNamedItem(Form1.s_traceAttributes[e.ColumnIndex]);
+                    xmlCurrentNodeToChange = xmlCurNode.Attributes.GetNamedItem(Form1.s_traceAttributes[nIndex]);
                 }
             }
 
@@ -2193,11 +2193,11 @@ namespace PraesideoProxyCfg
                 if (xmlCurrentNodeToChange == null)
                 {
                     // create the attribute
-                    XmlAttribute attribDp = xmlCurNode.Attributes.Append(m_XMLConfig.CreateAttribute(Form1.s_traceFileAttributes[e.ColumnIndex]));
+                    XmlAttribute attribDp = xmlCurNode.Attributes.Append(m_XMLConfig.CreateAttribute(Form1.s_traceFileAttributes[nIndex]));
                     attribDp.Value = "";
 
                     // get the new one: we can use this one, because it must be the last attribute in the list
-                    xmlCurrentNodeToChange = xmlCurNode.Attributes.GetNamedItem(Form1.s_traceFileAttributes[e.ColumnIndex]);
+                    xmlCurrentNodeToChange = xmlCurNode.Attributes.GetNamedItem(Form1.s_traceFileAttributes[nIndex]);
                 }
             }
 		}
