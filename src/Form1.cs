@@ -176,6 +176,8 @@ namespace PraesideoProxyCfg
 		private System.Windows.Forms.MenuItem menuInsertDeviceName;
 		private System.Windows.Forms.MenuItem menuInsertDeviceDatapoint;
 		private System.Windows.Forms.MenuItem menuDeleteDevice;
+		private System.Windows.Forms.ContextMenu contextMenuDatapointType;
+		private System.Windows.Forms.MenuItem menuDeleteDatapointType;
 		private System.Windows.Forms.ColumnHeader columnID;
 		private System.Windows.Forms.ColumnHeader columnIdName;
 		private System.Windows.Forms.ColumnHeader columnDescription;
@@ -301,6 +303,8 @@ namespace PraesideoProxyCfg
 			this.columnStateID = new System.Windows.Forms.ColumnHeader();
 			this.columnCV = new System.Windows.Forms.ColumnHeader();
 			this.columnAttributes = new System.Windows.Forms.ColumnHeader();
+			this.contextMenuDatapointType = new System.Windows.Forms.ContextMenu();
+			this.menuDeleteDatapointType = new System.Windows.Forms.MenuItem();
 			this.tabDevice = new System.Windows.Forms.TabPage();
 			this.tlDevice = new System.Windows.Forms.TreeListView();
 			this.columnDeviceName = new System.Windows.Forms.ColumnHeader();
@@ -505,6 +509,7 @@ namespace PraesideoProxyCfg
 			treeListViewItemCollectionComparer14.Column = 0;
 			treeListViewItemCollectionComparer14.SortOrder = System.Windows.Forms.SortOrder.None;
 			this.tldatapointType.Comparer = treeListViewItemCollectionComparer14;
+			this.tldatapointType.ContextMenu = this.contextMenuDatapointType;
 			this.tldatapointType.ExpandMethod = System.Windows.Forms.TreeListViewExpandMethod.DoubleClick;
 			this.tldatapointType.GridLines = true;
 			this.tldatapointType.HideSelection = false;
@@ -537,6 +542,18 @@ namespace PraesideoProxyCfg
 			// 
 			this.columnAttributes.Text = Form1.XML_ADDITIONAL_ATTRIBUTES;
 			this.columnAttributes.Width = 114;
+			// 
+			// contextMenuDatapointType
+			// 
+			this.contextMenuDatapointType.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																									 this.menuDeleteDatapointType});
+			// 
+			// menuDeleteDatapointType
+			// 
+			this.menuDeleteDatapointType.Index = 0;
+			this.menuDeleteDatapointType.Shortcut = System.Windows.Forms.Shortcut.F4;
+			this.menuDeleteDatapointType.Text = "Delete";
+			this.menuDeleteDatapointType.Click += new System.EventHandler(this.menuDeleteDatapointType_Click);
 			// 
 			// tabDevice
 			// 
