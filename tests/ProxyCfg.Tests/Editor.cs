@@ -63,9 +63,15 @@ namespace ProxyCfg.Tests
 			return typeof(Form1).GetField(field, Members).GetValue(Form);
 		}
 
+		/// <summary>
+		/// The tree of a tab, with that tab brought to the front as a click on it does.
+		/// </summary>
 		public TreeListView Tree(string field)
 		{
-			return (TreeListView)Get(field);
+			TreeListView tree = (TreeListView)Get(field);
+			((TabControl)tree.Parent.Parent).SelectedTab = (TabPage)tree.Parent;
+			Application.DoEvents();
+			return tree;
 		}
 
 		/// <summary>
