@@ -343,7 +343,7 @@ namespace System.Windows.Forms
 			// Called before the click changes the selection.
 			ListViewHitTestInfo hit = HitTest(e.X, e.Y);
 			clickedItem = null;
-			if (e.Clicks == 1 && hit.Item != null && hit.Item.Selected && hit.SubItem != null)
+			if (e.Button == MouseButtons.Left && e.Clicks == 1 && hit.Item != null && hit.Item.Selected && hit.SubItem != null)
 			{
 				clickedItem = (TreeListViewItem)hit.Item;
 				clickedColumn = hit.Item.SubItems.IndexOf(hit.SubItem);
