@@ -466,6 +466,7 @@ namespace System.Windows.Forms
 				editItem.SubItems[editColumn].Text = edited.Text;
 			}
 			Controls.Remove(edited);
+			edited.Dispose();
 			Focus();
 		}
 	}
