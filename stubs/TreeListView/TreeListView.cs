@@ -169,7 +169,7 @@ namespace System.Windows.Forms
 		/// </summary>
 		public TreeListViewItem NextVisibleItem
 		{
-			get { return RowAt(Index + 1); }
+			get { return rowAt(Index + 1); }
 		}
 
 		/// <summary>
@@ -177,7 +177,7 @@ namespace System.Windows.Forms
 		/// </summary>
 		public TreeListViewItem PrevVisibleItem
 		{
-			get { return RowAt(Index - 1); }
+			get { return rowAt(Index - 1); }
 		}
 
 		/// <summary>
@@ -260,7 +260,7 @@ namespace System.Windows.Forms
 			}
 		}
 
-		private TreeListViewItem RowAt(int row)
+		private TreeListViewItem rowAt(int row)
 		{
 			if (ListView == null || row < 0 || row >= ListView.Items.Count)
 			{
