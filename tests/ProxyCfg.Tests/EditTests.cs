@@ -104,27 +104,21 @@ namespace ProxyCfg.Tests
 			}
 		}
 
-		[Fact]
-		public void StateRowWritesMessage()
+		/// <summary>
+		/// A state row writes 'message' where other rows write 'name'; an alias row maps columns
+		/// through s_deviceAliasAttributes, not s_deviceAttributes.
+		/// </summary>
+		[Theory]
+		[InlineData("tlIdentifier", 1, "message", "name", "Zone", "states", "5")]
+		[InlineData("tlDevice", 3, "backupName", "backupNCO", "Unit1", "inputaliases", "input1")]
+		public void RowKindPicksTheAttributeOfTheColumn(string tree, int column, string written, string notWritten, params string[] path)
 		{
 			using (Editor editor = new Editor())
 			{
-				TreeListViewItem state = Editor.Row(editor.Tree("tlIdentifier"), "Zone", "states", "5");
-				Editor.Edit(state, 1, "idle");
-				Assert.Equal("idle", Attribute(state, "message"));
-				Assert.Null(Attribute(state, "name"));
-			}
-		}
-
-		[Fact]
-		public void AliasRowMapsColumnsThroughAliasAttributes()
-		{
-			using (Editor editor = new Editor())
-			{
-				TreeListViewItem alias = Editor.Row(editor.Tree("tlDevice"), "Unit1", "inputaliases", "input1");
-				Editor.Edit(alias, 3, "spare");
-				Assert.Equal("spare", Attribute(alias, "backupName"));
-				Assert.Null(Attribute(alias, "backupNCO"));
+				TreeListViewItem row = Editor.Row(editor.Tree(tree), path);
+				Editor.Edit(row, column, "edited");
+				Assert.Equal("edited", Attribute(row, written));
+				Assert.Null(Attribute(row, notWritten));
 			}
 		}
 
