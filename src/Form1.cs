@@ -2772,7 +2772,7 @@ namespace PraesideoProxyCfg
             IDataObject objData = Clipboard.GetDataObject();
             // Only text placed under the matching format name is accepted, so a device copy is not
             // pasted on the communication tab.
-            if (objData.GetDataPresent(dFormat.Name))
+            if (objData != null && objData.GetDataPresent(dFormat.Name))
             {
                 string szCopiedNode = (string)objData.GetData(dFormat.Name);
                 Trace.WriteLine(string.Format("PastedNode length:{0}", szCopiedNode == null ? 0 : szCopiedNode.Length));
@@ -3175,7 +3175,7 @@ namespace PraesideoProxyCfg
         private void menuPasteDevice_Click(object sender, System.EventArgs e)
         {
             IDataObject objData = Clipboard.GetDataObject();
-            if (objData.GetDataPresent(PraesideoDeviceFormat.Name))
+            if (objData != null && objData.GetDataPresent(PraesideoDeviceFormat.Name))
             {
                 string sCopiedNode = (string)objData.GetData(PraesideoDeviceFormat.Name);
                 Trace.WriteLine(string.Format("PastedNode:{0}", sCopiedNode));

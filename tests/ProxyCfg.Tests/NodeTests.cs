@@ -69,6 +69,24 @@ namespace ProxyCfg.Tests
 		}
 
 		[Fact]
+		public void PasteWithAnEmptyClipboardSaysWhyAndChangesNothing()
+		{
+			using (Answers answers = new Answers())
+			using (Editor editor = new Editor())
+			{
+				string xml = editor.Doc.OuterXml;
+				int devices = editor.Tree("tlDevice").Items.Count;
+				Clipboard.Clear();
+				editor.Call("menuPaste_Click");
+				editor.Call("menuPasteDevice_Click");
+				Assert.Equal(new[] { "Could not retrieve data off the clipboard.", "Could not retrieve data off the clipboard." }, answers.Messages);
+				Assert.Equal(xml, editor.Doc.OuterXml);
+				Assert.Single(editor.Tree("tlCommunication").Items);
+				Assert.Equal(devices, editor.Tree("tlDevice").Items.Count);
+			}
+		}
+
+		[Fact]
 		public void DeviceIsInsertedWithItsGroupRows()
 		{
 			using (Editor editor = new Editor())
