@@ -1713,9 +1713,10 @@ namespace PraesideoProxyCfg
         protected virtual void CommunicationPage_OnAfterTreeListViewLabelEdit(object sender, TreeListViewLabelEditEventArgs e)
 		{
 			// Null means BeforeLabelEdit chose no attribute, for example for a column outside the
-			// array. The edited text is then dropped.
-			if(xmlCurrentNodeToChange == null)
+			// array, and a null label means the edit was cancelled. The edited text is then dropped.
+			if(xmlCurrentNodeToChange == null || e.Label == null)
 			{
+				xmlCurrentNodeToChange = null;
 				return;
 			}
 
@@ -1758,8 +1759,9 @@ namespace PraesideoProxyCfg
 
         protected virtual void IdentifierPage_OnAfterTreeListViewLabelEdit(object sender, TreeListViewLabelEditEventArgs e)
 		{
-			if(xmlCurrentNodeToChange == null)
+			if(xmlCurrentNodeToChange == null || e.Label == null)
 			{
+				xmlCurrentNodeToChange = null;
 				return;
 			}
 
@@ -1831,8 +1833,9 @@ namespace PraesideoProxyCfg
 
         protected virtual void dpType_OnAfterTreeListViewLabelEdit(object sender, TreeListViewLabelEditEventArgs e)
 		{
-			if(xmlCurrentNodeToChange == null)
+			if(xmlCurrentNodeToChange == null || e.Label == null)
 			{
+				xmlCurrentNodeToChange = null;
 				return;
 			}
 
@@ -1893,8 +1896,9 @@ namespace PraesideoProxyCfg
 
         protected virtual void device_OnAfterTreeListViewLabelEdit(object sender, TreeListViewLabelEditEventArgs e)
 		{
-			if(xmlCurrentNodeToChange == null)
+			if(xmlCurrentNodeToChange == null || e.Label == null)
 			{
+				xmlCurrentNodeToChange = null;
 				return;
 			}
 
@@ -2052,8 +2056,9 @@ namespace PraesideoProxyCfg
 
         protected virtual void CommonPage_OnAfterTreeListViewLabelEdit(object sender, TreeListViewLabelEditEventArgs e)
 		{
-			if(xmlCurrentNodeToChange == null)
+			if(xmlCurrentNodeToChange == null || e.Label == null)
 			{
+				xmlCurrentNodeToChange = null;
 				return;
 			}
 

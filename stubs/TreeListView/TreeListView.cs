@@ -447,7 +447,8 @@ namespace System.Windows.Forms
 		}
 
 		/// <summary>
-		/// Removes the editor. A commit raises AfterLabelEdit and shows the new text in the cell.
+		/// Removes the editor and raises AfterLabelEdit, with a null label when the edit was
+		/// cancelled, as ListView does. A commit shows the new text in the cell.
 		/// </summary>
 		private void endEdit(bool commit)
 		{
@@ -457,12 +458,12 @@ namespace System.Windows.Forms
 				return;
 			}
 			editor = null;
+			if (AfterLabelEdit != null)
+			{
+				AfterLabelEdit(this, new TreeListViewLabelEditEventArgs(commit ? edited.Text : null));
+			}
 			if (commit)
 			{
-				if (AfterLabelEdit != null)
-				{
-					AfterLabelEdit(this, new TreeListViewLabelEditEventArgs(edited.Text));
-				}
 				editItem.SubItems[editColumn].Text = edited.Text;
 			}
 			Controls.Remove(edited);

@@ -100,6 +100,7 @@ namespace ProxyCfg.Tests
 				Editor.Edit(unit, 2, "1", Keys.Escape);
 				Assert.Equal("9401", Attribute(unit, "IPPort"));
 				Assert.Equal("9401", unit.SubItems[2].Text);
+				Assert.False(Editor.Changed);
 				Assert.Empty(editor.Tree("tlCommunication").Controls);
 			}
 		}
