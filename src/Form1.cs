@@ -2435,10 +2435,10 @@ namespace PraesideoProxyCfg
                                 }
                                 break;
                             // Fills communicationUnitName with the device name, which changes the
-                            // document during the check. This works only if 'name' comes before
-                            // this attribute; otherwise szDeviceName is still "".
+                            // document during the check. If 'name' comes after this attribute,
+                            // szDeviceName is still "" and the attribute is kept as it is.
                             case "communicationUnitName": szCommUnitName = attribNode.Value;
-                                if (szDeviceName == null) { break; }
+                                if (szDeviceName.Length == 0) { break; }
                                 attribNode.Value = szDeviceName;
                                 szCommUnitName = szDeviceName;
                                 break;
