@@ -2263,8 +2263,17 @@ namespace PraesideoProxyCfg
                         }
                     }
 
-                    // Save document in old filename
-                    m_XMLConfig.Save(sConfigDocFileName);
+                    // Save document in old filename. A write error is shown, and the
+                    // application stays open with its changes.
+                    try
+                    {
+                        m_XMLConfig.Save(sConfigDocFileName);
+                    }
+                    catch (System.Exception ex)
+                    {
+                        MessageBox.Show(ex.Message, sAppTitle);
+                        return;
+                    }
                 }
             }
             // Cleared before exiting so OnApplicationExit does not ask a second time.
@@ -2299,9 +2308,17 @@ namespace PraesideoProxyCfg
                             return;
                         }
                     }
-                   // Save document in old filename
-                    m_XMLConfig.Save(sConfigDocFileName);
-                    xmlConfigChanged = false;
+                   // Save document in old filename. The application is ending, so a write
+                   // error can only be shown.
+                    try
+                    {
+                        m_XMLConfig.Save(sConfigDocFileName);
+                        xmlConfigChanged = false;
+                    }
+                    catch (System.Exception ex)
+                    {
+                        MessageBox.Show(ex.Message, sAppTitle);
+                    }
                 }
             }
         }
@@ -2337,8 +2354,17 @@ namespace PraesideoProxyCfg
                         }
                     }
 
-                    // Save document in old filename
-                    m_XMLConfig.Save(sConfigDocFileName);
+                    // Save document in old filename. A write error is shown, and the current
+                    // document stays open with its changes.
+                    try
+                    {
+                        m_XMLConfig.Save(sConfigDocFileName);
+                    }
+                    catch (System.Exception ex)
+                    {
+                        MessageBox.Show(ex.Message, sAppTitle);
+                        return;
+                    }
                     xmlConfigChanged = false;
                 }
             }
