@@ -46,7 +46,7 @@ namespace System.Windows.Forms
 	}
 
 	/// <summary>
-	/// Raised when an edit is committed, with the editor's text.
+	/// Raised when an edit ends, with the editor's text, or null when it was cancelled.
 	/// </summary>
 	public class TreeListViewLabelEditEventArgs : EventArgs
 	{
