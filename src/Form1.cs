@@ -1539,7 +1539,7 @@ namespace PraesideoProxyCfg
         /// </summary>
         private void showCommonPage()
         {
-            XmlNode nodeCommon = m_XMLConfig.GetElementsByTagName("common")[0];
+            XmlNode nodeCommon = m_XMLConfig.GetElementsByTagName(XML_COMMON)[0];
             if (nodeCommon == null)
             {
                 return;
@@ -2751,7 +2751,7 @@ namespace PraesideoProxyCfg
             SelectedTreeListViewItemCollection pSelectedItems = tlList.SelectedItems;
             if (pSelectedItems == null || pSelectedItems.Count == 0)
             {
-                MessageBox.Show("Please select a node to copy!", "Praesideo Proxy Configurator");
+                MessageBox.Show("Please select a node to copy!", sAppTitle);
                 return;
             }
 
@@ -2811,7 +2811,7 @@ namespace PraesideoProxyCfg
             }
             else
             {
-                MessageBox.Show("Could not retrieve data off the clipboard.", "Praesideo Proxy Configurator");
+                MessageBox.Show("Could not retrieve data off the clipboard.", sAppTitle);
             }
         }
 
