@@ -1058,7 +1058,6 @@ namespace PraesideoProxyCfg
 			comUnitLstItem.SubItems[5].BackColor = colorEnable;
 
 			string szAttr;	// tested name of the attribut
-			ListViewItem.ListViewSubItem SubItem;
 			// retriev the attribut values
 			foreach ( XmlAttribute XMLAttr in xmlComUnit.Attributes )
 			{
@@ -1074,19 +1073,19 @@ namespace PraesideoProxyCfg
                         comUnitLstItem.Tag = xmlComUnit;	// stores reference on xml element
                         break;
                     case "ipaddress":
-                        SubItem = comUnitLstItem.SubItems[1]; SubItem.Text = XMLAttr.Value;
+                        comUnitLstItem.SubItems[1].Text = XMLAttr.Value;
                         break;
                     case "ipport":
-                        SubItem = comUnitLstItem.SubItems[2]; SubItem.Text = XMLAttr.Value;
+                        comUnitLstItem.SubItems[2].Text = XMLAttr.Value;
                         break;
                     case "username":
-                        SubItem = comUnitLstItem.SubItems[3]; SubItem.Text = XMLAttr.Value;
+                        comUnitLstItem.SubItems[3].Text = XMLAttr.Value;
                         break;
                     case "password":
-                        SubItem = comUnitLstItem.SubItems[4]; SubItem.Text = XMLAttr.Value;
+                        comUnitLstItem.SubItems[4].Text = XMLAttr.Value;
                         break;
                     case "backupnco":
-                        SubItem = comUnitLstItem.SubItems[5]; SubItem.Text = XMLAttr.Value;
+                        comUnitLstItem.SubItems[5].Text = XMLAttr.Value;
                         break;
                 }
 			}
@@ -1128,7 +1127,7 @@ namespace PraesideoProxyCfg
                                 // cancels editing on them.
                                 case "id": lstChild.Text = XMLAttr.Value; lstChild.Tag = null; tlIdentifier.Items.Add(lstChild);
                                     TreeListViewItem lstItem_Item = new TreeListViewItem();
-                                    TreeListViewItem lstItem_Property = new TreeListViewItem(); ;
+                                    TreeListViewItem lstItem_Property = new TreeListViewItem();
                                     TreeListViewItem lstItem_Command = new TreeListViewItem();
                                     TreeListViewItem lstItem_State = new TreeListViewItem();
                                     TreeListViewItem lstItem_Attribute = new TreeListViewItem();
@@ -1231,16 +1230,15 @@ namespace PraesideoProxyCfg
                     // retrieve the attributes of this element
                     foreach (XmlAttribute attribItem in nodeChild.Attributes)
                     {
-                        ListViewItem.ListViewSubItem subItem;
                         szAttr = attribItem.Name.ToLower();
                         switch (szAttr)
                         {
                             // SubItems[0] is the item text itself. Clearing Text and then setting
                             // subitem 0 leaves the id as the row text.
-                            case "id": lstAddItem.Text = ""; lstAddItem.Tag = nodeChild; subItem = lstAddItem.SubItems[0]; subItem.Text = attribItem.Value; break;
-                            case "name": subItem = lstAddItem.SubItems[1]; subItem.Text = attribItem.Value; break;
-                            case "description": subItem = lstAddItem.SubItems[2]; subItem.Text = attribItem.Value; break;
-                            case "displayname": subItem = lstAddItem.SubItems[3]; subItem.Text = attribItem.Value; break;
+                            case "id": lstAddItem.Text = ""; lstAddItem.Tag = nodeChild; lstAddItem.SubItems[0].Text = attribItem.Value; break;
+                            case "name": lstAddItem.SubItems[1].Text = attribItem.Value; break;
+                            case "description": lstAddItem.SubItems[2].Text = attribItem.Value; break;
+                            case "displayname": lstAddItem.SubItems[3].Text = attribItem.Value; break;
                         }
                     }
                     structTreeViewItem.Items.Add(lstAddItem);
@@ -1436,7 +1434,7 @@ namespace PraesideoProxyCfg
             // Group rows are found again later by their text (sGroupDatapoints and the others), in
             // insertDeviceDatapoint and the paste methods. Renaming these strings changes both.
             TreeListViewItem lstItemDatapointsGroup = new TreeListViewItem();
-            TreeListViewItem lstItemDatapointInputAliasGroup = new TreeListViewItem(); ;
+            TreeListViewItem lstItemDatapointInputAliasGroup = new TreeListViewItem();
             TreeListViewItem lstItemDatapointOutputAliasGroup = new TreeListViewItem();
             lstItemDatapointsGroup.Tag = null; lstItemDatapointsGroup.Text = sGroupDatapoints;
             lstItemDatapointInputAliasGroup.Tag = null; lstItemDatapointInputAliasGroup.Text = sGroupInputAliases;
@@ -1549,9 +1547,6 @@ namespace PraesideoProxyCfg
 			{
                 if (nodeChild.NodeType != XmlNodeType.Comment)
                 {
-                    TreeListViewItem tlItem = new TreeListViewItem();
-                    tlItem.SubItems.AddRange(new string[] { "", "" });
-
                     // Trace is matched in lower case. The two reconnect elements below are matched
                     // with exact case.
                     string localName = nodeChild.LocalName.ToLower();
@@ -1701,7 +1696,7 @@ namespace PraesideoProxyCfg
                         tlItem2.SubItems.AddRange(new string[] { "", "" });
                         tlItem2.SubItems[1].BackColor = colorEnable;
                         tlItem2.Text = attribNode.Name; tlItem2.Tag = nodeChild;
-                        ListViewItem.ListViewSubItem subItem2 = tlItem2.SubItems[1]; subItem2.Text = attribNode.Value;
+                        tlItem2.SubItems[1].Text = attribNode.Value;
 
                         tlItem1.Items.Add(tlItem2);
                     }
